@@ -220,9 +220,9 @@ namespace LeakWater.Functions
         /// <summary> 获取工作空间中全部未加载的 要素 </summary>
         public void getFLayers(IWorkspace pWorkspace, ref Dictionary<string[], Dictionary<string, string>> pAllTables)
         {
-            // Only feature datasets are requested, so the standalone feature-class branch below is
-            // reached only if the enumeration also yields feature classes.
-            IEnumDataset pEnumDataset = pWorkspace.get_Datasets(esriDatasetType.esriDTFeatureDataset);
+            // All top-level datasets are requested, so both feature datasets and standalone feature
+            // classes reach the branches below.
+            IEnumDataset pEnumDataset = pWorkspace.get_Datasets(esriDatasetType.esriDTAny);
             pEnumDataset.Reset();
             IDataset pDataset = pEnumDataset.Next();
             while (pDataset != null)
@@ -231,9 +231,10 @@ namespace LeakWater.Functions
                 {
                     try
                     {
-                        // For a feature dataset the key array is left with both entries null; the
-                        // dataset itself is identified only by its feature class dictionary.
+                        // For a feature dataset the key holds its name; [1] stays null, since a
+                        // feature dataset has no alias.
                         String[] objStr = new string[2];
+                        objStr[0] = pDataset.Name; //要素集名
                         IEnumDataset pEnumSubDataset = pDataset.Subsets;
                         pEnumSubDataset.Reset();
                         IDataset pSubDataset = pEnumSubDataset.Next();
