@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using ESRI.ArcGIS.Geodatabase;
 using LeakWater.Functions;
 
@@ -24,6 +27,21 @@ namespace LeakWater.Tests
         {
             string path;
             return new DB().OpenTable(name, Open(out path));
+        }
+    }
+
+    /// <summary> 按名称找控件；调用控件自己的受保护事件方法（OnDoubleClick、OnMouseDown 等） </summary>
+    static class Ui
+    {
+        public static T Find<T>(Control root, string name) where T : Control
+        {
+            return (T)root.Controls.Find(name, true)[0];
+        }
+
+        public static void Raise(object target, string method, EventArgs e)
+        {
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
+                .Invoke(target, new object[] { e });
         }
     }
 }

@@ -814,9 +814,9 @@ namespace LeakWater.Forms
 
                 pRow = pCursor.NextRow();
             }
-            // The cursor is released here so it is not left open until COM garbage collection; the
+            // A COM cursor is released here so it is not left open until COM garbage collection; the
             // rows read are not released.
-            if (pCursor != null) Marshal.ReleaseComObject(pCursor);
+            if (pCursor != null && Marshal.IsComObject(pCursor)) Marshal.ReleaseComObject(pCursor);
             return list;
         }
 
