@@ -4,6 +4,10 @@ using System.Reflection;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Geodatabase;
 using LeakWater.Functions;
+using Xunit;
+
+// Windows 窗体的测试不并行运行
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace LeakWater.Tests
 {
@@ -30,7 +34,7 @@ namespace LeakWater.Tests
         }
     }
 
-    /// <summary> 按名称找控件；调用控件自己的受保护事件方法（OnDoubleClick、OnMouseDown 等） </summary>
+    /// <summary> 按名称找控件或私有字段；调用控件自己的受保护事件方法（OnDoubleClick、OnMouseDown 等） </summary>
     static class Ui
     {
         public static T Find<T>(Control root, string name) where T : Control
@@ -42,6 +46,11 @@ namespace LeakWater.Tests
         {
             target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
                 .Invoke(target, new object[] { e });
+        }
+
+        public static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
     }
 }

@@ -31,7 +31,13 @@ namespace LeakWater.UI
             this.components = new System.ComponentModel.Container();
             this.dgrFeaturesPro = new System.Windows.Forms.DataGridView();
             this.menuFieldsShow = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.menuRowOperate = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.定位ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.闪烁FToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.选择本行ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.取消选择CToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             ((System.ComponentModel.ISupportInitialize)(this.dgrFeaturesPro)).BeginInit();
+            this.menuRowOperate.SuspendLayout();
             this.SuspendLayout();
             // 
             // dgrFeaturesPro
@@ -57,6 +63,44 @@ namespace LeakWater.UI
             this.menuFieldsShow.Size = new System.Drawing.Size(61, 4);
             this.menuFieldsShow.ItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.menuFieldsShow_ItemClicked);
             // 
+            // menuRowOperate
+            // 
+            this.menuRowOperate.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.定位ToolStripMenuItem,
+            this.闪烁FToolStripMenuItem,
+            this.选择本行ToolStripMenuItem,
+            this.取消选择CToolStripMenuItem});
+            this.menuRowOperate.Name = "menuRowOperate";
+            this.menuRowOperate.Size = new System.Drawing.Size(137, 92);
+            // 
+            // 定位ToolStripMenuItem
+            // 
+            this.定位ToolStripMenuItem.Name = "定位ToolStripMenuItem";
+            this.定位ToolStripMenuItem.Size = new System.Drawing.Size(136, 22);
+            this.定位ToolStripMenuItem.Text = "定位";
+            this.定位ToolStripMenuItem.Click += new System.EventHandler(this.定位ToolStripMenuItem_Click);
+            // 
+            // 闪烁FToolStripMenuItem
+            // 
+            this.闪烁FToolStripMenuItem.Name = "闪烁FToolStripMenuItem";
+            this.闪烁FToolStripMenuItem.Size = new System.Drawing.Size(136, 22);
+            this.闪烁FToolStripMenuItem.Text = "闪烁(&F)";
+            this.闪烁FToolStripMenuItem.Click += new System.EventHandler(this.闪烁FToolStripMenuItem_Click);
+            // 
+            // 选择本行ToolStripMenuItem
+            // 
+            this.选择本行ToolStripMenuItem.Name = "选择本行ToolStripMenuItem";
+            this.选择本行ToolStripMenuItem.Size = new System.Drawing.Size(136, 22);
+            this.选择本行ToolStripMenuItem.Text = "选择本行";
+            this.选择本行ToolStripMenuItem.Click += new System.EventHandler(this.选择本行ToolStripMenuItem_Click);
+            // 
+            // 取消选择CToolStripMenuItem
+            // 
+            this.取消选择CToolStripMenuItem.Name = "取消选择CToolStripMenuItem";
+            this.取消选择CToolStripMenuItem.Size = new System.Drawing.Size(136, 22);
+            this.取消选择CToolStripMenuItem.Text = "取消选择(&C)";
+            this.取消选择CToolStripMenuItem.Click += new System.EventHandler(this.取消选择CToolStripMenuItem_Click);
+            // 
             // UIDataAttribute
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
@@ -65,6 +109,7 @@ namespace LeakWater.UI
             this.Name = "UIDataAttribute";
             this.Size = new System.Drawing.Size(514, 292);
             ((System.ComponentModel.ISupportInitialize)(this.dgrFeaturesPro)).EndInit();
+            this.menuRowOperate.ResumeLayout(false);
             this.ResumeLayout(false);
 
         }
@@ -73,5 +118,10 @@ namespace LeakWater.UI
 
         public System.Windows.Forms.DataGridView dgrFeaturesPro;
         private System.Windows.Forms.ContextMenuStrip menuFieldsShow;
+        private System.Windows.Forms.ContextMenuStrip menuRowOperate;
+        private System.Windows.Forms.ToolStripMenuItem 定位ToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem 闪烁FToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem 选择本行ToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem 取消选择CToolStripMenuItem;
     }
 }

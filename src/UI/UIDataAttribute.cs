@@ -38,11 +38,12 @@ namespace LeakWater.UI
             set
             {
                 pCurrentTable = value;
+                // pCurrentFClass follows the table: it is set only when the dataset is a feature
+                // class, and is null for a plain table.
+                pCurrentFClass = null;
                 if (pCurrentTable != null)
                 {
                     IDataset pDataset = pCurrentTable as IDataset;
-                    // pCurrentFClass is only updated when the dataset is a feature class. For a
-                    // plain table it keeps its previous value.
                     if (pDataset.Type == esriDatasetType.esriDTFeatureClass)
                     {
                         pCurrentFClass = pCurrentTable as IFeatureClass;
@@ -136,6 +137,19 @@ namespace LeakWater.UI
         //界面响应
         private void dgrFeaturesPro_MouseDown(object sender, MouseEventArgs e)
         {
+            //右键：在行上弹出行菜单并记录行号，在列头上弹出显示/隐藏列的菜单
+            if (e.Button != MouseButtons.Right)
+                return;
+            DataGridView.HitTestInfo pHitInfo = dgrFeaturesPro.HitTest(e.X, e.Y);
+            if (pHitInfo.RowIndex >= 0)
+            {
+                intMenuRowIndex = pHitInfo.RowIndex;
+                menuRowOperate.Show(dgrFeaturesPro, e.Location);
+            }
+            else if (pHitInfo.Type == DataGridViewHitTestType.ColumnHeader)
+            {
+                menuFieldsShow.Show(dgrFeaturesPro, e.Location);
+            }
         }
         private void dgrFeaturesPro_RowHeaderMouseDoubleClick(object sender, DataGridViewCellMouseEventArgs e)
         {
@@ -314,9 +328,10 @@ namespace LeakWater.UI
                     dgrFeaturesPro.Rows.Clear();
                     dgrFeaturesPro.Columns.Clear();
                     menuFieldsShow.Items.Clear();
-                    // The hide list is rebuilt here with EVENTID only. Any list set through
-                    // arrHideFieldPro before this call is replaced.
-                    arrHideField = new ArrayList();
+                    // EVENTID is added to the hide list set through arrHideFieldPro; a new list is
+                    // made only where none was set.
+                    if (arrHideField == null)
+                        arrHideField = new ArrayList();
                     arrHideField.Add(All_EventID);
                     InitialDGRFormat(pCurrentTable);
                     FillDataGridView(pCurrentTable, strCondition);
@@ -635,9 +650,9 @@ namespace LeakWater.UI
                 pEditRow.Tag = pRow.OID.ToString();
                 pRow = pSearch.NextRow();
             }
-            if (pSearch != null)
+            if (pSearch != null && System.Runtime.InteropServices.Marshal.IsComObject(pSearch))
             {
-                // The cursor is released right away so the COM object does not hold the table
+                // A COM cursor is released right away so the COM object does not hold the table
                 // until it is collected.
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(pSearch);
             }
@@ -696,7 +711,7 @@ namespace LeakWater.UI
             if (pFeature == null || dgrFeaturesPro.Rows.Count == 0) return null;
             DataGridViewRow pRow = null;
             int intEventIDIndex = -1;
-            // A row matches only when its stored ObjectID text equals the feature's EVENTID value.
+            // A row matches when its hidden EVENTID cell equals the feature's EVENTID value.
             // Features without that field never match.
             intEventIDIndex = pFeature.Fields.FindField(All_EventID);
             if (intEventIDIndex != -1)
@@ -704,7 +719,7 @@ namespace LeakWater.UI
                 string strEventID = pFeature.get_Value(intEventIDIndex).ToString();
                 foreach (DataGridViewRow dgrRow in dgrFeaturesPro.Rows)
                 {
-                    if (dgrRow.Tag.ToString() == strEventID)
+                    if (Convert.ToString(dgrRow.Cells[All_EventID].Value) == strEventID)
                     {
                         pRow = dgrRow;
                         break;
