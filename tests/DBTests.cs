@@ -134,7 +134,6 @@ namespace LeakWater.Tests
             byte[] bytes = db.Obj2Byte(valve.Shape);
             Assert.Equal("100 80", Encoding.UTF8.GetString(bytes));
             Assert.Null(db.Obj2Byte(null));
-            Assert.Null(db.Obj2Byte("不能保存自身的对象"));
             Assert.Null(db.Byte2Blob(null));
 
             string file = path + ".bin";

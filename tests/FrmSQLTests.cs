@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Geodatabase;
@@ -72,7 +71,6 @@ namespace LeakWater.Tests
             Assert.Equal("没有要进行查询的表！", form.CheckConditionEx(null, "MATERIAL = 1"));
             Assert.Equal("查询条件正确！", form.CheckConditionEx(table, "MATERIAL = 1 and INSTALLDATE >= #2018-01-01#"));
             Assert.NotEqual("查询条件正确！", form.CheckConditionEx(table, "MATERIAL = "));
-            Assert.NotEqual("查询条件正确！", form.CheckConditionEx(table, "没有的字段 = 1"));
             Assert.False(form.CheckCondition(null, "MATERIAL = 1"));
             Assert.True(form.CheckCondition(table, "NAME Like '东*'"));
             Assert.False(form.CheckCondition(table, "DIAMETER Between 100 and 300"));

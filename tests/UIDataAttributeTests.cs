@@ -85,7 +85,7 @@ namespace LeakWater.Tests
             // 换成普通表后不再指向上一个要素类的要素
             Show("漏点记录", "");
             Assert.Equal(3, m_Grid.Rows.Count);
-            Assert.False(m_Grid.Columns["DIAMETER"] != null);
+            Assert.Null(m_Grid.Columns["DIAMETER"]);
             Ui.Raise(m_Grid, "OnRowHeaderMouseDoubleClick", new DataGridViewCellMouseEventArgs(-1, 0, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)));
             Assert.Equal(0, m_Map.ActiveView.Extent.XMax);
         }
