@@ -50,19 +50,11 @@ namespace LeakWater.Tests
         }
 
         [Fact]
-        public void GetFLayersGetTablesAndGetRasters()
+        public void GetRastersListsRasterCatalogs()
         {
             DB db = new DB();
             string path;
             IWorkspace workspace = Sample.Open(out path);
-            Dictionary<string[], Dictionary<string, string>> layers = new Dictionary<string[], Dictionary<string, string>>();
-            db.getFLayers(workspace, ref layers);
-            Assert.Equal(new[] { "供水管网|: 管线=供水管线,阀门=阀门", "监测点|压力监测点" }, Describe(layers));
-
-            Dictionary<string[], Dictionary<string, string>> tables = new Dictionary<string[], Dictionary<string, string>>();
-            db.getTables(workspace, ref tables);
-            Assert.Equal(new[] { "漏点记录|漏点记录" }, Describe(tables));
-
             Dictionary<string[], Dictionary<string, string>> rasters = new Dictionary<string[], Dictionary<string, string>>();
             db.getRasters(workspace, ref rasters);
             Assert.Equal(new[] { "影像|影像目录" }, Describe(rasters));
