@@ -74,10 +74,10 @@ namespace ESRI.ArcGIS.esriSystem
             m_Bytes = bytes;
         }
 
-        /// <summary> 写到新文件；文件已存在时抛出异常 </summary>
+        /// <summary> 写到文件；文件已存在时覆盖它 </summary>
         public void SaveToFile(string fileName)
         {
-            using (FileStream stream = new FileStream(fileName, FileMode.CreateNew))
+            using (FileStream stream = new FileStream(fileName, FileMode.Create))
             {
                 stream.Write(m_Bytes, 0, m_Bytes.Length);
             }

@@ -31,6 +31,9 @@ namespace LeakWater.Tests
             Assert.Equal(Listing, Describe(db.GetAllLocalTables(workspace)));
             Assert.Equal(Listing, Describe(db.GetAllSDETables(workspace)));
             Assert.Null(db.OpenWorkspace(path + ".missing"));
+            // 打不开的文件（损坏）重试几次后放弃，不会一直循环
+            File.WriteAllText(path + ".bad", "损坏的文件");
+            Assert.Null(db.OpenWorkspace(path + ".bad"));
         }
 
         [Fact]
@@ -76,7 +79,7 @@ namespace LeakWater.Tests
         {
             DB db = new DB();
             string source, target;
-            db.CopyTable("管线", Sample.Open(out source), "管线", Sample.Open(out target));
+            Assert.True(db.CopyTable("管线", Sample.Open(out source), "管线", Sample.Open(out target)));
 
             ITable table = db.OpenTable("管线", db.OpenWorkspace(target));
             List<IRow> rows = Rows(table, null);
@@ -87,8 +90,18 @@ namespace LeakWater.Tests
             Assert.Equal("人民路主管", copied.get_Value(table.FindField("NAME")));
             Assert.Equal(300.0, copied.get_Value(table.FindField("DIAMETER")));
             Assert.Equal(1, copied.get_Value(table.FindField("MATERIAL")));
-            // 值经 Convert.ToString 复制，空值成为空字符串
-            Assert.Equal("", rows[9].get_Value(table.FindField("NAME")));
+            Assert.Equal(DBNull.Value, rows[9].get_Value(table.FindField("NAME")));
+
+            // Blob 字段照原值复制
+            Assert.True(db.CopyTable("漏点记录", Sample.Open(out source), "漏点记录", Sample.Open(out target)));
+            table = db.OpenTable("漏点记录", db.OpenWorkspace(target));
+            object photo;
+            ((IMemoryBlobStreamVariant)table.GetRow(4).get_Value(table.FindField("PHOTO"))).ExportToVariant(out photo);
+            Assert.Equal(Convert.FromBase64String("iVBORwECAw=="), photo);
+
+            // 表打不开、字段写不进时报告失败
+            Assert.False(db.CopyTable("没有这个表", Sample.Open(out source), "管线", Sample.Open(out target)));
+            Assert.False(db.CopyTable("漏点记录", Sample.Open(out source), "管线", Sample.Open(out target)));
         }
 
         [Fact]

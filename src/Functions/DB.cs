@@ -313,9 +313,10 @@ namespace LeakWater.Functions
                 if (!System.IO.File.Exists(mdbFile)) throw (new System.Exception("本地数据库文件不存在"));
 
                 IWorkspaceFactory pWSFactory = new AccessWorkspaceFactoryClass();
-                // This loop has no exit except a successful open, so a file that can never be
-                // opened (for example, a corrupt one) keeps the calling thread spinning here
-                // indefinitely; each failed attempt is swallowed by the inner catch.
+                // A locked file is tried again; after 10 failed attempts (for example, a corrupt
+                // file that can never be opened) the last error goes to the outer catch and null
+                // is returned.
+                int intTimes = 0;
                 while (Locked)
                 {
                     try
@@ -324,7 +325,10 @@ namespace LeakWater.Functions
                         Locked = false;
                     }
                     catch
-                    { }
+                    {
+                        if (++intTimes >= 10) throw;
+                        System.Threading.Thread.Sleep(100);
+                    }
                 }
             }
             catch (Exception )
@@ -354,12 +358,14 @@ namespace LeakWater.Functions
         /// <param name="pSourceWp"></param>
         /// <param name="pTargetTableName"></param>
         /// <param name="pTargetWp"></param>
-        public void CopyTable(string pSourctTableName, ESRI.ArcGIS.Geodatabase.IWorkspace pSourceWp,
+        /// <returns>全部行和字段都复制成功时为 true</returns>
+        public bool CopyTable(string pSourctTableName, ESRI.ArcGIS.Geodatabase.IWorkspace pSourceWp,
             string pTargetTableName, ESRI.ArcGIS.Geodatabase.IWorkspace pTargetWp)
         {
             ITable pSourceTable = null, pTargetTable = null;
             ICursor pCursor = null;
             IRow pRow = null;
+            bool bRet = false;
             try
             {
                 pSourceTable = OpenTable(pSourctTableName, pSourceWp);
@@ -372,6 +378,7 @@ namespace LeakWater.Functions
                 // The edit session is opened on the target's workspace only, since rows are
                 // written only there.
                 StartEditWrokspace(pTargetTable);
+                bRet = true;
 
                 while (pRow != null)
                 {
@@ -379,36 +386,40 @@ namespace LeakWater.Functions
                     {
                         IRow pTargetRow = pTargetTable.CreateRow();
                         // Starting at 1 skips the field at index 0, and values are copied by
-                        // position, so source and target must share field order; every value goes
-                        // through Convert.ToString, so null becomes an empty string and non-text
-                        // fields rely on the target accepting conversion. A field that fails is
-                        // left unset and the row is still stored.
+                        // position, so source and target must share field order; each value is
+                        // copied as it is, so null, geometry and blob values keep their type. A
+                        // field that fails is left unset, the row is still stored and the copy
+                        // reports false.
                         for (int j = 1; j < pRow.Fields.FieldCount; j++)
                         {
                             try
                             {
-                                string fieldValue = Convert.ToString(pRow.get_Value(j));
+                                object fieldValue = pRow.get_Value(j);
                                 pTargetRow.set_Value(j, fieldValue);
                             }
-                            catch { }
+                            catch { bRet = false; }
                         }
                         pTargetRow.Store();
                     }
-                    catch { }
+                    catch { bRet = false; }
                     pRow = pCursor.NextRow();
                 }
                 StopEditWrokspace(pTargetTable);
             }
             catch (Exception )
             {
+                bRet = false;
             }
             finally
             {
                 pSourceTable = null;
                 pTargetTable = null;
+                if (pCursor != null && System.Runtime.InteropServices.Marshal.IsComObject(pCursor))
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
                 pCursor = null;
                 pRow = null;
             }
+            return bRet;
         }
 
         /// <summary>
@@ -483,17 +494,16 @@ namespace LeakWater.Functions
             try
             {
                 IMemoryBlobStream pStream = (IMemoryBlobStream)pBlob;
-                // When the file exists and isCoverage is false, the existing file is not deleted
-                // and SaveToFile is still called; the outcome then depends on whether SaveToFile
-                // can overwrite.
+                // When the file exists and isCoverage is false, the existing file is left
+                // untouched and false is returned.
                 if (System.IO.File.Exists(fileName))
                 {
                     if (isCoverage)
                     {
                         System.IO.File.Delete(fileName);
+                        pStream.SaveToFile(fileName);
+                        bRet = true;
                     }
-                    pStream.SaveToFile(fileName);
-                    bRet = true;
                 }
                 else
                 {
@@ -523,8 +533,8 @@ namespace LeakWater.Functions
             try
             {
                 byte[] buffer = getSreamFromFile(fileName);
-                // If the file read fails, the buffer is null, Byte2Blob returns null, and a null
-                // is written to the field while this method still reports true.
+                // If the file read fails, the buffer is null and the field is left as it was.
+                if (buffer == null) return false;
                 IMemoryBlobStream pBlob = Byte2Blob(buffer);
                 pRow.set_Value(index, pBlob);
                 bRet = true;
