@@ -88,6 +88,14 @@ namespace LeakWater.Tests
             Assert.Null(m_Grid.Columns["DIAMETER"]);
             Ui.Raise(m_Grid, "OnRowHeaderMouseDoubleClick", new DataGridViewCellMouseEventArgs(-1, 0, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)));
             Assert.Equal(0, m_Map.ActiveView.Extent.XMax);
+
+            // 子类型字段为空值的记录也填入表格，子类型单元格为空
+            IRow pipe = Open("管线").GetRow(5);
+            pipe.set_Value(pipe.Fields.FindField("PIPETYPE"), DBNull.Value);
+            pipe.Store();
+            Show("管线", "");
+            Assert.Equal(5, m_Grid.Rows.Count);
+            Assert.Null(m_Grid.Rows[4].Cells["PIPETYPE"].Value);
         }
 
         [Fact]
@@ -111,9 +119,9 @@ namespace LeakWater.Tests
         {
             Show("管线", "");
             Ui.Raise(m_Grid, "OnRowHeaderMouseDoubleClick", new DataGridViewCellMouseEventArgs(-1, 0, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)));
-            // 折线 (0 0,100 0) 的范围每边扩大当前跨度的八分之一
+            // 折线 (0 0,100 0) 的范围每边扩大原跨度的八分之一
             Assert.Equal(-12.5, m_Map.ActiveView.Extent.XMin);
-            Assert.Equal(114.0625, m_Map.ActiveView.Extent.XMax);
+            Assert.Equal(112.5, m_Map.ActiveView.Extent.XMax);
         }
 
         [Fact]

@@ -622,7 +622,7 @@ namespace LeakWater.UI
                         continue;
                     }
                     subCode = pRow.get_Value(intFieldIndex);
-                    if (subCode == null) continue;
+                    if (subCode == null || subCode is DBNull) continue;
                     if (pSubtypes.HasSubtype && pRow.Fields.get_Field(intFieldIndex).Name == pSubtypes.SubtypeFieldName)
                     {
 
@@ -899,17 +899,19 @@ namespace LeakWater.UI
             else
             {
                 pEnvelope = pGeometry.Envelope;
-                // Each side grows by one eighth of the current span, and later lines read the
-                // already-moved bound. For X from 0 to 80, XMin becomes -10, the span is then 90,
-                // and XMax becomes 91.25. Y, Z and M follow the same pattern.
-                pEnvelope.XMin = pEnvelope.XMin - (pEnvelope.XMax - pEnvelope.XMin) / 8;
-                pEnvelope.XMax = pEnvelope.XMax + (pEnvelope.XMax - pEnvelope.XMin) / 8;
-                pEnvelope.YMin = pEnvelope.YMin - (pEnvelope.YMax - pEnvelope.YMin) / 8;
-                pEnvelope.YMax = pEnvelope.YMax + (pEnvelope.YMax - pEnvelope.YMin) / 8;
-                pEnvelope.ZMin = pEnvelope.ZMin - (pEnvelope.ZMax - pEnvelope.ZMin) / 8;
-                pEnvelope.ZMax = pEnvelope.ZMax + (pEnvelope.ZMax - pEnvelope.ZMin) / 8;
-                pEnvelope.MMin = pEnvelope.MMin - (pEnvelope.MMax - pEnvelope.MMin) / 8;
-                pEnvelope.MMax = pEnvelope.MMax + (pEnvelope.MMax - pEnvelope.MMin) / 8;
+                // Each side grows by one eighth of the original span, read before any bound
+                // moves. For X from 0 to 80, XMin becomes -10 and XMax becomes 90. Y, Z and M
+                // follow the same pattern.
+                double dblXSpan = pEnvelope.XMax - pEnvelope.XMin, dblYSpan = pEnvelope.YMax - pEnvelope.YMin;
+                double dblZSpan = pEnvelope.ZMax - pEnvelope.ZMin, dblMSpan = pEnvelope.MMax - pEnvelope.MMin;
+                pEnvelope.XMin = pEnvelope.XMin - dblXSpan / 8;
+                pEnvelope.XMax = pEnvelope.XMax + dblXSpan / 8;
+                pEnvelope.YMin = pEnvelope.YMin - dblYSpan / 8;
+                pEnvelope.YMax = pEnvelope.YMax + dblYSpan / 8;
+                pEnvelope.ZMin = pEnvelope.ZMin - dblZSpan / 8;
+                pEnvelope.ZMax = pEnvelope.ZMax + dblZSpan / 8;
+                pEnvelope.MMin = pEnvelope.MMin - dblMSpan / 8;
+                pEnvelope.MMax = pEnvelope.MMax + dblMSpan / 8;
                 pActiveView.Extent = pEnvelope;
             }
             pActiveView.Refresh();
