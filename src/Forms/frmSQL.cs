@@ -206,7 +206,7 @@ namespace LeakWater.Forms
 															"Not",
 															"In",
 															"Like",
-															"Beteween",
+															"Between",
 															"Is Null",
 															"Is True",
 															"Is False"});
@@ -717,8 +717,9 @@ namespace LeakWater.Forms
             try
             {
                 // Only a search is run to validate; the cursor is not read, so the check relies on
-                // Search raising an exception for a bad where clause.
-                pTable.Search(pQueryFilter, false);
+                // Search raising an exception for a bad where clause. A COM cursor is released.
+                ICursor pCursor = pTable.Search(pQueryFilter, false);
+                if (pCursor != null && Marshal.IsComObject(pCursor)) Marshal.ReleaseComObject(pCursor);
                 return "查询条件正确！";
             }
             catch (Exception ex)
@@ -740,7 +741,8 @@ namespace LeakWater.Forms
             pQueryFilter.WhereClause = m_SQL;
             try
             {
-                pTable.Search(pQueryFilter, false);
+                ICursor pCursor = pTable.Search(pQueryFilter, false);
+                if (pCursor != null && Marshal.IsComObject(pCursor)) Marshal.ReleaseComObject(pCursor);
                 return true;
             }
             catch
