@@ -759,7 +759,7 @@ namespace LeakWater.Forms
         /// <returns></returns>
         public static ArrayList GetUniqueValue(ITable pTable, string[] fieldNames)
         {
-            string strSperator = ", ";
+            string strSeparator = ", ";
             int[] fieldIndex = new int[fieldNames.Length];
 
 
@@ -768,12 +768,12 @@ namespace LeakWater.Forms
             // The field type comes from the first name only, so the date branch below assumes
             // every listed field shares that type; with several names the joined value is not a
             // single date.
-            IField pFiled = pTable.Fields.get_Field(pTable.Fields.FindField(fieldNames[0]));
+            IField pField = pTable.Fields.get_Field(pTable.Fields.FindField(fieldNames[0]));
             string subFields = " distinct ";
             for (int i = 0; i < fieldNames.Length; i++)
             {
                 fieldIndex[i] = pTable.FindField(fieldNames[i]);
-                subFields = subFields + fieldNames[i] + strSperator;
+                subFields = subFields + fieldNames[i] + strSeparator;
             }
             // Trims the trailing ", " left by the loop, e.g. " distinct A, B, " becomes " distinct
             // A, B". An empty fieldNames array fails earlier on fieldNames[0].
@@ -790,14 +790,14 @@ namespace LeakWater.Forms
                     // Null and DBNull come back as the text "<Null>", which callers use to filter
                     // out empty values; a real string "<Null>" in the data is dropped the same
                     // way.
-                    fieldValue = fieldValue + ConvertNull(pRow.get_Value(fieldIndex[i])) + strSperator;
+                    fieldValue = fieldValue + ConvertNull(pRow.get_Value(fieldIndex[i])) + strSeparator;
                 }
                 fieldValue = fieldValue.Remove(fieldValue.Length - 2, 2);
 
 
                 // Dates are cut to year-month-day without zero padding, e.g. 2015-03-07 08:00
                 // becomes "2015-3-7", so rows differing only by time give one entry.
-                if (pFiled.Type == esriFieldType.esriFieldTypeDate && fieldValue != "" && fieldValue != "<Null>")
+                if (pField.Type == esriFieldType.esriFieldTypeDate && fieldValue != "" && fieldValue != "<Null>")
                 {
                     DateTime st = Convert.ToDateTime(fieldValue);
                     string sst = st.Year + "-" + st.Month + "-" + st.Day;
@@ -837,13 +837,13 @@ namespace LeakWater.Forms
             // must check before indexing.
             if (pdomain == null || pdomain.Type != esriDomainType.esriDTCodedValue) return null;
 
-            ICodedValueDomain pCodeVALring = pdomain as ICodedValueDomain;
+            ICodedValueDomain pCodedValueDomain = pdomain as ICodedValueDomain;
             // Row i holds the code in column 0 and its display name in column 1, in domain order.
-            object[,] ObjCodeDomain = new object[pCodeVALring.CodeCount, 2];
-            for (int i = 0; i < pCodeVALring.CodeCount; i++)
+            object[,] ObjCodeDomain = new object[pCodedValueDomain.CodeCount, 2];
+            for (int i = 0; i < pCodedValueDomain.CodeCount; i++)
             {
-                ObjCodeDomain[i, 0] = pCodeVALring.get_Value(i);
-                ObjCodeDomain[i, 1] = pCodeVALring.get_Name(i);
+                ObjCodeDomain[i, 0] = pCodedValueDomain.get_Value(i);
+                ObjCodeDomain[i, 1] = pCodedValueDomain.get_Name(i);
             }
             return ObjCodeDomain;
         }
@@ -858,12 +858,12 @@ namespace LeakWater.Forms
         {
             int dReturnValue = 0;
             IDomain idomain;
-            ICodedValueDomain pCodeVALring;
+            ICodedValueDomain pCodedValueDomain;
             int cnt, i;
             idomain = SetField.Domain;
 
 
-            pCodeVALring = idomain as ICodedValueDomain;
+            pCodedValueDomain = idomain as ICodedValueDomain;
             // Only coded-value domains are mapped; any other domain type gives -1. A field with no
             // domain makes idomain null here.
             if (idomain.Type != esriDomainType.esriDTCodedValue)
@@ -872,16 +872,16 @@ namespace LeakWater.Forms
             }
             else
             {
-                cnt = pCodeVALring.CodeCount;
+                cnt = pCodedValueDomain.CodeCount;
                 for (i = 0; i <= cnt - 1; i++)
                 {
                     // Names compare case-insensitively; the first match wins.
-                    if (pCodeVALring.get_Name(i).ToString().ToUpper() == ValueName.ToUpper())
+                    if (pCodedValueDomain.get_Name(i).ToString().ToUpper() == ValueName.ToUpper())
                     {
                         // Codes are converted with ToInt16, so a code outside -32768..32767 or a
                         // non-numeric code throws. An unmatched name returns 0, which cannot be
                         // told apart from a real code 0.
-                        dReturnValue = Convert.ToInt16(pCodeVALring.get_Value(i));
+                        dReturnValue = Convert.ToInt16(pCodedValueDomain.get_Value(i));
                         break;
                     }
                 }
@@ -902,12 +902,12 @@ namespace LeakWater.Forms
         {
             string dReturnValue = "Null";
             IDomain idomain;
-            ICodedValueDomain pCodeVALring;
+            ICodedValueDomain pCodedValueDomain;
             int cnt, i;
             idomain = SetField.Domain;
 
 
-            pCodeVALring = idomain as ICodedValueDomain;
+            pCodedValueDomain = idomain as ICodedValueDomain;
             // A field with no domain makes idomain null here, so callers should only pass fields
             // that have one.
             if (idomain.Type != esriDomainType.esriDTCodedValue)
@@ -916,14 +916,14 @@ namespace LeakWater.Forms
             }
             else
             {
-                cnt = pCodeVALring.CodeCount;
+                cnt = pCodedValueDomain.CodeCount;
                 for (i = 0; i <= cnt - 1; i++)
                 {
                     // Codes compare by their text form, so 1 and "1" match; an unmatched code
                     // returns the text "Null".
-                    if (pCodeVALring.get_Value(i).ToString() == ValueName.ToString())
+                    if (pCodedValueDomain.get_Value(i).ToString() == ValueName.ToString())
                     {
-                        dReturnValue = pCodeVALring.get_Name(i);
+                        dReturnValue = pCodedValueDomain.get_Name(i);
                         break;
                     }
                 }
