@@ -619,7 +619,7 @@ namespace LeakWater.Forms
 			if(lvwField.Items.Count>0)
 				if(lvwField.SelectedItems.Count>0)
 				{
-					txtCondition.Text+=lvwField.SelectedItems[0].Text.ToString();
+					txtCondition.Text+=lvwField.SelectedItems[0].Text;
 				}
 		}
 
@@ -630,12 +630,11 @@ namespace LeakWater.Forms
         {
 
             if (lvwField.SelectedItems.Count == 0) return;
-            ITable pTable = pTableQuery;
             // The first column holds the field name, not the alias, so the name can be used in
             // SubFields and the where clause.
-            string[] fieldNames = { lvwField.SelectedItems[0].Text.ToString() };
+            string[] fieldNames = { lvwField.SelectedItems[0].Text };
 
-            ArrayList list = GetUniqueValue(pTable, fieldNames);
+            ArrayList list = GetUniqueValue(pTableQuery, fieldNames);
             lstValue.Items.Clear();
             // Text values are quoted and inner quotes doubled, e.g. O'Neil becomes 'O''Neil', so a
             // double-clicked value drops straight into the where clause.
@@ -777,7 +776,7 @@ namespace LeakWater.Forms
             }
             // Trims the trailing ", " left by the loop, e.g. " distinct A, B, " becomes " distinct
             // A, B". An empty fieldNames array fails earlier on fieldNames[0].
-            pQueryFilter.SubFields = subFields.Remove(subFields.Length - 2, 2);
+            pQueryFilter.SubFields = subFields.Remove(subFields.Length - strSeparator.Length, strSeparator.Length);
             ICursor pCursor = pTable.Search(pQueryFilter, false);
 
 
@@ -792,7 +791,7 @@ namespace LeakWater.Forms
                     // way.
                     fieldValue = fieldValue + ConvertNull(pRow.get_Value(fieldIndex[i])) + strSeparator;
                 }
-                fieldValue = fieldValue.Remove(fieldValue.Length - 2, 2);
+                fieldValue = fieldValue.Remove(fieldValue.Length - strSeparator.Length, strSeparator.Length);
 
 
                 // Dates are cut to year-month-day without zero padding, e.g. 2015-03-07 08:00
@@ -876,7 +875,7 @@ namespace LeakWater.Forms
                 for (i = 0; i <= cnt - 1; i++)
                 {
                     // Names compare case-insensitively; the first match wins.
-                    if (pCodedValueDomain.get_Name(i).ToString().ToUpper() == ValueName.ToUpper())
+                    if (pCodedValueDomain.get_Name(i).ToUpper() == ValueName.ToUpper())
                     {
                         // Codes are converted with ToInt16, so a code outside -32768..32767 or a
                         // non-numeric code throws. An unmatched name returns 0, which cannot be
@@ -938,7 +937,7 @@ namespace LeakWater.Forms
         {
             // Both null and DBNull map to the same marker so the value list can filter them with
             // one comparison.
-            if (obj == null || obj == (object)System.DBNull.Value) return "<Null>";
+            if (obj == null || obj == System.DBNull.Value) return "<Null>";
             return obj.ToString();
         }
         #endregion
