@@ -181,7 +181,7 @@ namespace LeakWater.UI
                     {
                         pGeometry = pFeature.Shape;
                         //闪烁 由 几何图形左侧 处理
-                        FlashSelcetedGeometry(pMapControl, pGeometry);
+                        FlashSelectedGeometry(pMapControl, pGeometry);
                     }
                 }
                 // Each handler resets the remembered menu row to -1, so a later menu click does
@@ -256,7 +256,7 @@ namespace LeakWater.UI
                     if (pFeature != null)
                     {
                         pGeometry = pFeature.Shape;
-                        FlashSelcetedGeometry(pMapControl, pGeometry);
+                        FlashSelectedGeometry(pMapControl, pGeometry);
                     }
                 }
                 intMenuRowIndex = -1;
@@ -593,8 +593,8 @@ namespace LeakWater.UI
             // every row.
             pQF.WhereClause = strSCondition;
             int intFieldIndex = -1;
-            object subCode = null;
-            string strDBValue = "";
+            object obValue = null;
+            string strFieldName = "";
             int index = 0;
             double dblDBValue = 0;
             // The false argument asks the geodatabase for a non-recycling cursor, so each returned
@@ -613,37 +613,37 @@ namespace LeakWater.UI
                 {
                     // Tag holds the field name set in InitialDGRFormat. Columns without a matching
                     // field in the row are left empty.
-                    strDBValue = dgrFeaturesPro.Columns[i].Tag.ToString();
-                    if (strDBValue == "")
+                    strFieldName = dgrFeaturesPro.Columns[i].Tag.ToString();
+                    if (strFieldName == "")
                         continue;
-                    intFieldIndex = pRow.Fields.FindField(strDBValue);
+                    intFieldIndex = pRow.Fields.FindField(strFieldName);
                     if (intFieldIndex == -1)//没有找到对应的字段名称
                     {
                         continue;
                     }
-                    subCode = pRow.get_Value(intFieldIndex);
-                    if (subCode == null || subCode is DBNull) continue;
+                    obValue = pRow.get_Value(intFieldIndex);
+                    if (obValue == null || obValue is DBNull) continue;
                     if (pSubtypes.HasSubtype && pRow.Fields.get_Field(intFieldIndex).Name == pSubtypes.SubtypeFieldName)
                     {
 
 
                         // The stored subtype code is replaced by its subtype name, so the combo
                         // column, which lists names, can show it.
-                        subCode = pSubtypes.get_SubtypeName((int)subCode);
+                        obValue = pSubtypes.get_SubtypeName((int)obValue);
                     }
                     else if (pRow.Fields.get_Field(intFieldIndex).Domain != null && pRow.Fields.get_Field(intFieldIndex).Type != esriFieldType.esriFieldTypeDouble)
                     {//判断是否有域的字段
 
-                        FieldHasDomainDes(pRow.Fields.get_Field(intFieldIndex), ref subCode);     //判断相操作 相应的 关联表对应的 字段值
+                        FieldHasDomainDes(pRow.Fields.get_Field(intFieldIndex), ref obValue);     //判断相操作 相应的 关联表对应的 字段值
                         // GetDomainName returns "Null" when no code matches. The lookup is then
                         // retried with code 0, which gives that code's name or "Null" again.
-                        if (subCode.ToString() == "Null")
+                        if (obValue.ToString() == "Null")
                         {
-                            subCode = 0;
-                            FieldHasDomainDes(pRow.Fields.get_Field(intFieldIndex), ref subCode);
+                            obValue = 0;
+                            FieldHasDomainDes(pRow.Fields.get_Field(intFieldIndex), ref obValue);
                         }
                     }
-                    pEditRow.Cells[i].Value = subCode;
+                    pEditRow.Cells[i].Value = obValue;
                 }
                 // The row's ObjectID is kept as text in Tag. GetFeatureByRow converts it back to
                 // fetch the record, so nothing else should be stored there.
@@ -928,7 +928,7 @@ namespace LeakWater.UI
             return pixelUnits * sizeOfOnePixel;
         }
         //用闪烁方式显示指定的几何形体
-        private void FlashSelcetedGeometry(IMapControl2 pMapcontrol, IGeometry pSelectedGeometry)
+        private void FlashSelectedGeometry(IMapControl2 pMapcontrol, IGeometry pSelectedGeometry)
         {
             if (pMapcontrol == null || pSelectedGeometry == null || pSelectedGeometry.IsEmpty) return;
             IFillSymbol pFillSymbol = new SimpleFillSymbolClass();
