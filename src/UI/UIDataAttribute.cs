@@ -160,8 +160,7 @@ namespace LeakWater.UI
                     return;
                 DataGridViewRow pRow = dgrFeaturesPro.Rows[e.RowIndex];
                 //将 第一个可视的列设置为当前列
-                DataGridViewColumn pCol = null;
-                pCol = (DataGridViewColumn)dgrFeaturesPro.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
+                DataGridViewColumn pCol = dgrFeaturesPro.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
                 if (pCol != null)
                 {
                     // The current cell is moved to the first visible column, because hidden
@@ -448,8 +447,7 @@ namespace LeakWater.UI
                     ICodedValueDomain pCodedValueDomain = (ICodedValueDomain)pField.Domain;
                     for (int j = 0; j < pCodedValueDomain.CodeCount; j++)
                     {
-                        string strSubTypeName =pCodedValueDomain.get_Name(j);
-                        pComboBoxColumn.Items.Add(pCodedValueDomain.get_Name(j).ToString());
+                        pComboBoxColumn.Items.Add(pCodedValueDomain.get_Name(j));
                     }
                     pComboBoxColumn.ValueType = typeof(string);
                     dgrFeaturesPro.Columns.Add(pComboBoxColumn);
@@ -583,10 +581,8 @@ namespace LeakWater.UI
         {
             if (pTable == null)
                 return;
-            ICursor pCursor = null;
             IRow pRow = null;
             ISubtypes pSubtypes = (ISubtypes)pTable;
-            IDataset pDataset = pTable as IDataset;
             IQueryFilter pQF = new QueryFilterClass();
             ICursor pSearch = null;
             // The condition is passed straight in as the where clause. An empty condition returns
@@ -596,7 +592,6 @@ namespace LeakWater.UI
             object obValue = null;
             string strFieldName = "";
             int index = 0;
-            double dblDBValue = 0;
             // The false argument asks the geodatabase for a non-recycling cursor, so each returned
             // row is a separate object.
             pSearch = pTable.Search(pQF, false);
@@ -814,13 +809,11 @@ namespace LeakWater.UI
             IDomain pDomain = pField.Domain;
             if (pDomain == null) return;
 
-            ICodedValueDomain pCodeDomain = pDomain as ICodedValueDomain;
             if (pDomain.Type !=esriDomainType.esriDTCodedValue)
             {
                 return;
             }
-            string strDomainDes = GetDomainName(pField, obValue);
-            obValue = strDomainDes;
+            obValue = GetDomainName(pField, obValue);
         }
         //获取有域的字段对应的  代码值
         private void FieldHasDomainCode(IField pField, ref object obValue)
@@ -828,14 +821,12 @@ namespace LeakWater.UI
             IDomain pDomain = pField.Domain;
             if (pDomain == null) return;
 
-            ICodedValueDomain pCodeDomain = pDomain as ICodedValueDomain;
             if (pDomain.Type != esriDomainType.esriDTCodedValue)
             {
                 return;
             }
             // The displayed name is turned back into its code.
-            int intValue = GetDomainValue(pField, obValue.ToString());
-            obValue = intValue;
+            obValue = GetDomainValue(pField, obValue.ToString());
         }
         //根据指定挡板对应的代码值 返回对应的显示信息
         private string GetDomainName(IField SetField, object ValueName)
@@ -849,7 +840,7 @@ namespace LeakWater.UI
             }
             for (int i = 0; i < pCodeDomain.CodeCount; i++)
             {
-                if ((((pCodeDomain.get_Value(i)).ToString() == ValueName.ToString())))
+                if (pCodeDomain.get_Value(i).ToString() == ValueName.ToString())
                 {
                     CodeNameTemp = pCodeDomain.get_Name(i);
                     break;
@@ -872,7 +863,7 @@ namespace LeakWater.UI
             for (int i = 0; i < intCount; i++)
             {
                 // Names are compared without regard to case.
-                if (((pCodeDomain.get_Name(i).ToString()).ToUpper() == ValueName.ToUpper()))
+                if (pCodeDomain.get_Name(i).ToUpper() == ValueName.ToUpper())
                 {
                     // Codes are converted through Int16, so they must fit in -32768 to 32767.
                     CodeValueTemp = Convert.ToInt16(pCodeDomain.get_Value(i));
@@ -885,20 +876,17 @@ namespace LeakWater.UI
         private void ZoomToGeometry(IGeometry pGeometry, IActiveView pActiveView)
         {
             if (pGeometry == null || pGeometry.IsEmpty || pActiveView == null) return;
-            IMapControl2 pMapcontrol = pMapControl;
-            IEnvelope pEnvelope = new EnvelopeClass();
-            if (pGeometry == null || pGeometry.IsEmpty) return;
             // Points and multipoints have no usable extent to pad, so the view is centred on them
             // at a fixed scale of 1:50000 instead.
             if (pGeometry.GeometryType == esriGeometryType.esriGeometryPoint || pGeometry.GeometryType == esriGeometryType.esriGeometryMultipoint)
             {
-                pMapcontrol.MapScale = 50000;
+                pMapControl.MapScale = 50000;
                 // A multipoint is not an IPoint, so this cast yields null for a multipoint.
-                pMapcontrol.CenterAt(pGeometry as IPoint);
+                pMapControl.CenterAt(pGeometry as IPoint);
             }
             else
             {
-                pEnvelope = pGeometry.Envelope;
+                IEnvelope pEnvelope = pGeometry.Envelope;
                 // Each side grows by one eighth of the original span, read before any bound
                 // moves. For X from 0 to 80, XMin becomes -10 and XMax becomes 90. Y, Z and M
                 // follow the same pattern.
@@ -936,7 +924,7 @@ namespace LeakWater.UI
             pRGBColor.Red = 50;
             pRGBColor.Green = 200;
             pRGBColor.Blue = 150;
-            pFillSymbol.Color = (IColor)pRGBColor;
+            pFillSymbol.Color = pRGBColor;
             ISymbol pShowSym = null;
             if (pSelectedGeometry.GeometryType == esriGeometryType.esriGeometryLine || pSelectedGeometry.GeometryType == esriGeometryType.esriGeometryPolyline)//如果是线状要素
             {
