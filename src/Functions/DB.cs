@@ -434,14 +434,14 @@ namespace LeakWater.Functions
                 if (obj == null) throw (new System.Exception("需要转换的对象没有初始化！"));
 
                 object bytes;
-                IPersistStream pPersit = (IPersistStream)obj;
+                IPersistStream pPersist = (IPersistStream)obj;
                 IObjectStream pObjectStream = new ObjectStreamClass();
                 IMemoryBlobStreamVariant pStream = new MemoryBlobStreamClass();
 
                 pObjectStream.Stream = (IStream)pStream;
                 // The object writes itself through the ObjectStream wrapper rather than the raw
                 // blob stream, so that nested object references inside it are serialized too.
-                pPersit.Save((IStream)pObjectStream, 0);
+                pPersist.Save((IStream)pObjectStream, 0);
 
                 pStream.ExportToVariant(out bytes);
                 byte[] bt = (byte[])bytes;
@@ -532,7 +532,7 @@ namespace LeakWater.Functions
             if (!System.IO.File.Exists(fileName)) return false;
             try
             {
-                byte[] buffer = getSreamFromFile(fileName);
+                byte[] buffer = getStreamFromFile(fileName);
                 // If the file read fails, the buffer is null and the field is left as it was.
                 if (buffer == null) return false;
                 IMemoryBlobStream pBlob = Byte2Blob(buffer);
@@ -550,7 +550,7 @@ namespace LeakWater.Functions
         /// </summary>
         /// <param name="fileName"></param>
         /// <returns></returns>
-        private byte[] getSreamFromFile(string fileName)
+        private byte[] getStreamFromFile(string fileName)
         {
             if (System.IO.File.Exists(fileName))
             {
