@@ -394,8 +394,7 @@ namespace LeakWater.Functions
                         {
                             try
                             {
-                                object fieldValue = pRow.get_Value(j);
-                                pTargetRow.set_Value(j, fieldValue);
+                                pTargetRow.set_Value(j, pRow.get_Value(j));
                             }
                             catch { bRet = false; }
                         }
@@ -444,9 +443,8 @@ namespace LeakWater.Functions
                 pPersist.Save((IStream)pObjectStream, 0);
 
                 pStream.ExportToVariant(out bytes);
-                byte[] bt = (byte[])bytes;
 
-                return bt;
+                return (byte[])bytes;
             }
             catch (Exception )
             {
