@@ -36,7 +36,8 @@ namespace ESRI.ArcGIS.Geometry
         double Width { get; }
     }
 
-    public class EnvelopeClass : IEnvelope
+    /// <summary> 范围：地图的范围与几何的外包矩形 </summary>
+    internal class EnvelopeClass : IEnvelope
     {
         public double XMin { get; set; }
         public double XMax { get; set; }
